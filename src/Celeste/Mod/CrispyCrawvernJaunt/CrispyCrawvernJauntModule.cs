@@ -38,12 +38,14 @@ public class CrispyCrawvernJauntModule : EverestModule {
         On.Celeste.RainFG.Render += RainRender;
         On.Celeste.Player.Update += OnPlayerUpdate;
         On.Celeste.LevelLoader.StartLevel += StartLevel;
+        On.Celeste.SoundSource.Play += OnSoundPlay;
     }
 
     public override void Unload() {
         On.Celeste.RainFG.Render -= RainRender;
         On.Celeste.Player.Update -= OnPlayerUpdate;
         On.Celeste.LevelLoader.StartLevel -= StartLevel;
+        On.Celeste.SoundSource.Play -= OnSoundPlay;
     }
 
     private void StartLevel(On.Celeste.LevelLoader.orig_StartLevel orig, LevelLoader self) {
@@ -94,8 +96,8 @@ public class CrispyCrawvernJauntModule : EverestModule {
                 Calc.Range(Calc.Random, 200f, 600f));
             // Wraps each drop into a 384×244 area that starts 32 pixels before the camera's edge,
             // so the same particles tile across the view as the camera moves.
-            Vector2 position = new(self.mod(self.particles[index].Position.X - camera.X - 32f, 384f),
-                self.mod(self.particles[index].Position.Y - camera.Y - 32f, 244f));
+            Vector2 position = new(self.mod(self.particles[index].Position.X - camera.X - 32f, 384f) - 32f,
+                self.mod(self.particles[index].Position.Y - camera.Y - 32f, 244f) - 32f);
             Draw.Pixel.DrawCentered(position, color, self.particles[index].Scale, self.particles[index].Rotation);
         }
     }
