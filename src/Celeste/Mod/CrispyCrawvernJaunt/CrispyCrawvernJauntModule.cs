@@ -1,9 +1,7 @@
-using Celeste.Mod.CrispyCrawvernJaunt;
 using Microsoft.Xna.Framework;
 using MonoMod.ModInterop;
 using MonoMod.Utils;
 using Monocle;
-using System.Diagnostics.Contracts;
 using System.Linq;
 
 namespace Celeste.Mod.CrispyCrawvernJaunt;
