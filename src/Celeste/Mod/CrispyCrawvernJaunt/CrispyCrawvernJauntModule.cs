@@ -62,7 +62,7 @@ public class CrispyCrawvernJauntModule : EverestModule {
     }
 
     private SoundSource OnSoundPlay(On.Celeste.SoundSource.orig_Play orig, SoundSource self, string path, string param = null, float value = 0) {
-        Logger.Log("CrispyCrawvernJauntModule", $"Sound played: {path}");
+        Logger.Log(nameof(CrispyCrawvernJauntModule), $"Sound played: {path}");
         return orig(self, path, param, value);
     }
 
