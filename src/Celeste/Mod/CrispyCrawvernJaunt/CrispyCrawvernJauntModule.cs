@@ -80,7 +80,7 @@ public class CrispyCrawvernJauntModule : EverestModule {
 
         // When any fade factor is zero, nothing is drawn at all, just like a fully transparent
         // colour would give.
-        if (self.Alpha <= 0.0 || (self.visibleFade <= 0.0 || self.linearFade <= 0.0))
+        if (self.Alpha <= 0f || self.visibleFade <= 0f || self.linearFade <= 0f)
             return;
         Color color = Calc.HexToColor("161933") * 0.5f * self.Alpha * self.linearFade * self.visibleFade;
         Camera camera = (scene as Level).Camera;
