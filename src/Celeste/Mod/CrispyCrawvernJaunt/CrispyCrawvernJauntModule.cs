@@ -87,7 +87,7 @@ public class CrispyCrawvernJauntModule : EverestModule {
         for (int index = 0; index < self.particles.Length; ++index) {
             // Vertical (π/2) minus the slant, so rain falls straight down when the player stands
             // still and tilts against the direction of horizontal movement.
-            self.particles[index].Rotation = (float)(Math.PI / 2.0) - CalculateAngle(playerSpeed.X);
+            self.particles[index].Rotation = MathF.PI / 2 - CalculateAngle(playerSpeed.X);
             // The speed is re-rolled between 200 and 600 every frame, and its direction always
             // matches the drawn rotation so the drops move along their slant.
             self.particles[index].Speed = Calc.AngleToVector(self.particles[index].Rotation,
