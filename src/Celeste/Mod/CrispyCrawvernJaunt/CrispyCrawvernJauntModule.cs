@@ -47,10 +47,8 @@ public class CrispyCrawvernJauntModule : EverestModule {
     }
 
     private void StartLevel(On.Celeste.LevelLoader.orig_StartLevel orig, LevelLoader self) {
-        Session session = self.Level.Session;
-        AreaData areaData = session.MapData.Data;
         // Stored before the original runs, so the name is set before the level starts.
-        currentMapName = areaData.Name;
+        currentMapName = self.Level.Session.MapData.Data.Name;
         orig(self);
     }
 
